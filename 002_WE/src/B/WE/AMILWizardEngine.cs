@@ -93,7 +93,7 @@ namespace ActiveMILWizardEngine
 		
 		}
 
-		public void Execute(Object Application, int hwndOwner, ref Object[] ContextParams, ref Object[] CustomParams, ref wizardResult retval)
+		public void Execute(Object Application, IntPtr hwndOwner, ref Object[] ContextParams, ref Object[] CustomParams, ref wizardResult retval)
 		{
 			// Fill Application var
 			appObject = (EnvDTE.DTE) Application;
@@ -274,7 +274,7 @@ namespace ActiveMILWizardEngine
 				}
 
 				iMajorVersion = (Int32)fMilVersion;
-				iMinorVersion = ((Int32)((fMilVersion - iMajorVersion) * 10.0));
+				iMinorVersion = ((Int32)Math.Round((fMilVersion - iMajorVersion) * 10.0));
 
 				refManager.AddActiveX(refName, iMajorVersion, iMinorVersion, 0, "");
 				// for some dll we need the ax_ assembly as well
