@@ -110,7 +110,7 @@ namespace VisualStudio
 
         public void SaveAs(string file)
         {
-            FileName = Local(file);
+            FileName = Solution.Local(file);
             Save();
         }
 
@@ -119,11 +119,6 @@ namespace VisualStudio
             File.WriteAllLines(FileName, Object.References.List.Select(r => "reference " + r.Identity)
                 .Concat(ProjectItems.List.Select(i => "item " + i.FileName))
                 .Concat(Properties.List.Where(p => (string)p.Value != "").Select(p => "property " + p.Name + "=" + p.Value)));
-        }
-
-        private static string Local(string path)
-        {
-            return Solution.Local(path);
         }
     }
 
