@@ -108,7 +108,7 @@ namespace ActiveMILWizardEngine
 			milPath = GetMilDirectory();
 			supportDigitizer = IsDigitizerSupported();
 
-			if (wizardType == "{0F90E1D0-4999-11D1-B6D1-00A0C90F2744}")		// new project
+			if (wizardType == EnvDTE.Constants.vsWizardNewProject)		// new project
 				// Create a solution file
 			{
 
@@ -122,8 +122,8 @@ namespace ActiveMILWizardEngine
 				
 				AddSolution();
 			}
-			else if (wizardType == "{0F90E1D1-4999-11D1-B6D1-00A0C90F2744}" ||
-				wizardType == "{0F90E1D2-4999-11D1-B6D1-00A0C90F2744}")
+			else if (wizardType == EnvDTE.Constants.vsWizardAddItem ||
+				wizardType == EnvDTE.Constants.vsWizardAddSubProject)
 				
 			{
 				
@@ -135,7 +135,7 @@ namespace ActiveMILWizardEngine
 				installationDirectory = (String)ContextParams[5]; 
 				silent = (bool)ContextParams[6];
 				
-				if (wizardType == "{0F90E1D2-4999-11D1-B6D1-00A0C90F2744}")	// project
+				if (wizardType == EnvDTE.Constants.vsWizardAddSubProject)	// project
 				{
 					AddProject();
 				}
@@ -297,7 +297,7 @@ namespace ActiveMILWizardEngine
 					// the first file (containing the form) is open to get the focus
 					if ( tfds.fileMode == TemplateFileMode.TemplateToOpen)
 					{
-						prjItem.Open("{7651A702-06E5-11D1-8EBD-00A0C90F26EA}").Activate();
+						prjItem.Open(EnvDTE.Constants.vsViewKindDesigner).Activate();
 					}
 				}
 				else if (tfds.fileMode == TemplateFileMode.CopyOnly ||
@@ -313,7 +313,7 @@ namespace ActiveMILWizardEngine
 					// the first file (containing the form) is open to get the focus
 					if ( tfds.fileMode == TemplateFileMode.CopyToOpen)
 					{
-						prjItem.Open("{7651A702-06E5-11D1-8EBD-00A0C90F26EA}").Activate();
+						prjItem.Open(EnvDTE.Constants.vsViewKindDesigner).Activate();
 					}
 				}
 			}

@@ -90,10 +90,10 @@ namespace VisualStudio
             string installDir = AppDomain.CurrentDomain.BaseDirectory;
             object[] contextParams;
             if (kind == "new")
-                contextParams = new object[] { "{0F90E1D0-4999-11D1-B6D1-00A0C90F2744}", name, dir, installDir, true, name, false };
+                contextParams = new object[] { EnvDTE.Constants.vsWizardNewProject, name, dir, installDir, true, name, false };
             else
             {
-                string guid = kind == "project" ? "{0F90E1D2-4999-11D1-B6D1-00A0C90F2744}" : kind == "item" ? "{0F90E1D1-4999-11D1-B6D1-00A0C90F2744}" : kind;
+                string guid = kind == "project" ? EnvDTE.Constants.vsWizardAddSubProject : kind == "item" ? EnvDTE.Constants.vsWizardAddItem : kind;
                 Project first = ide.Solution.Projects.List.First();
                 contextParams = new object[] { guid, first.Name, Automation.Wrap(first.ProjectItems), dir, name, installDir, false };
             }
