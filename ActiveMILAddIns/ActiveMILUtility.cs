@@ -126,7 +126,7 @@ namespace ActiveMILAddIns
             try
             {
                 // Open Help, and jump to the table of contents.
-                HtmlHelp(0, HelpDirectory, HH_DISPLAY_TOC, (object)0);
+                HtmlHelp(0, HelpDirectory, HH_DISPLAY_TOC, 0);
 
             }
             catch (Exception)
@@ -187,18 +187,13 @@ namespace ActiveMILAddIns
         /// </summary>
         public void CreateActiveMILControlToolbar()
         {
-            EnvDTE.DTE vsIde;
             EnvDTE.ToolBox toolbox;
             bool bFound = false;
-            EnvDTE.ToolBoxTabs tabs;
             EnvDTE.ToolBoxTab tab;
             EnvDTE.ToolBoxItems items;
             int MaxNumberOfActiveX;
 
-            vsIde = (EnvDTE.DTE)applicationObject;
-            toolbox = (EnvDTE.ToolBox)((EnvDTE._DTE)vsIde).Windows.Item(EnvDTE.Constants.vsWindowKindToolbox).Object;
-
-            tabs = toolbox.ToolBoxTabs;
+            toolbox = (EnvDTE.ToolBox)applicationObject.Windows.Item(EnvDTE.Constants.vsWindowKindToolbox).Object;
 
             foreach (EnvDTE.ToolBoxTab tmp in toolbox.ToolBoxTabs)
             {
@@ -416,7 +411,6 @@ namespace ActiveMILAddIns
             RegID = @"CLSID\" + Ctlid + @"\Version";
             try
             {
-                VersionTab = new string[2];
                 key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(RegID);
                 Tmp = key.GetValue("").ToString();
 

@@ -55,7 +55,7 @@ namespace ActiveMILAddIns
                 }
 
                 // Searching ActiveMIL Menus.
-                foreach (EnvDTE.Command Cmd in (Commands)applicationObject.Commands)
+                foreach (EnvDTE.Command Cmd in applicationObject.Commands)
                 {
                     if (Cmd.Name == "ActiveMILAddIns.Connect.ActiveMILDefaults" || Cmd.Name == "ActiveMILAddIns.Connect.ActiveMILHelp")
                     {
@@ -64,9 +64,8 @@ namespace ActiveMILAddIns
                     }
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                string Tmp = ex.Message;
             }
 
             if (CommandFound == false)
@@ -97,7 +96,7 @@ namespace ActiveMILAddIns
                 }
 
                 // Removing the menu commands
-                foreach (EnvDTE.Command Cmd in (Commands)applicationObject.Commands)
+                foreach (EnvDTE.Command Cmd in applicationObject.Commands)
                 {
                     if (Cmd.Name == "ActiveMILAddIns.Connect.ActiveMILDefaults" || Cmd.Name == "ActiveMILAddIns.Connect.ActiveMILHelp")
                     {
@@ -207,7 +206,7 @@ namespace ActiveMILAddIns
         {
             try
             {
-                foreach (EnvDTE.Project ProjectsTmp in (Projects)((Solution)applicationObject.Solution).DTE.Solution.Projects)
+                foreach (EnvDTE.Project ProjectsTmp in applicationObject.Solution.Projects)
                 {
                     if (ProjectsTmp.Kind == VSLangProj.PrjKind.prjKindCSharpProject || ProjectsTmp.Kind == VSLangProj.PrjKind.prjKindVBProject)
                     {
@@ -367,7 +366,7 @@ namespace ActiveMILAddIns
             {
                 if (CmdName == "ActiveMILAddIns.Connect.ActiveMILDefaults" || CmdName == "ActiveMILAddIns.Connect.ActiveMILHelp")
                 {
-                    StatusOption = (vsCommandStatus)vsCommandStatus.vsCommandStatusEnabled + (int)vsCommandStatus.vsCommandStatusSupported;
+                    StatusOption = vsCommandStatus.vsCommandStatusEnabled + (int)vsCommandStatus.vsCommandStatusSupported;
                 }
                 else
                 {

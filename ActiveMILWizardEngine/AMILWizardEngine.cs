@@ -154,9 +154,9 @@ namespace ActiveMILWizardEngine
 		public void AddSolution()
 		{
 			// Read the current setting of SuppressUI so we can restore it later.
-			bool bCurrentSuppressUIState = ((_DTE)appObject).SuppressUI;
+			bool bCurrentSuppressUIState = appObject.SuppressUI;
 			// Set the SuppressUI property to false
-			((_DTE)appObject).SuppressUI = false;
+			appObject.SuppressUI = false;
 			bool bSolution = false;
 
 			// Create a new GUID to identify the assembly so that the new component 
@@ -180,12 +180,12 @@ namespace ActiveMILWizardEngine
 			if (fExclusive)
 			{
 				// First Create Solution if selected from Vstudio
-				((_Solution)((_DTE)appObject).Solution).Create(localDirectory, projectName);
+				appObject.Solution.Create(localDirectory, projectName);
 				bSolution = true;
 			}
                 
 			// Add Project to solution
-			EnvDTE.Project project = ((_Solution) ((_DTE) appObject).Solution).AddFromTemplate(sourceFile, localDirectory, projectName + GetProjectExtension(),false);
+			EnvDTE.Project project = appObject.Solution.AddFromTemplate(sourceFile, localDirectory, projectName + GetProjectExtension(),false);
 			if (templateLanguage == ProjectLanguage.vb)
 			{
 				project.Properties.Item("StartupObject").Value = projectName + "." + projectName;
@@ -199,7 +199,7 @@ namespace ActiveMILWizardEngine
 			{
 			}
 				
-			VSLangProj.VSProject vsProject1 = (VSLangProj.VSProject)project.ProjectItems.ContainingProject.Object;
+			VSLangProj.VSProject vsProject1 = (VSLangProj.VSProject)project.Object;
 			// Add Active MIL references to project
 			AddActiveMILReference(vsProject1.References);
 			// Add needed file to project
@@ -208,15 +208,15 @@ namespace ActiveMILWizardEngine
 			if (bSolution)
 			{
 				// if multiple project save solution
-				((_Solution)((_DTE)appObject).Solution).SaveAs(localDirectory.Trim() + @"\" + projectName.Trim() + @".sln");
+				appObject.Solution.SaveAs(localDirectory.Trim() + @"\" + projectName.Trim() + @".sln");
 			}
 			else
 			{
-				((_Solution)((_DTE)appObject).Solution).SaveAs(((_Solution) ((_DTE) appObject).Solution).FileName);
+				appObject.Solution.SaveAs(appObject.Solution.FileName);
 			}
 
 			// Restore original value.
-			((_DTE)appObject).SuppressUI = bCurrentSuppressUIState;
+			appObject.SuppressUI = bCurrentSuppressUIState;
 		}
 		
 		public void AddProject()
@@ -229,9 +229,9 @@ namespace ActiveMILWizardEngine
 		public void AddItem()
 		{
 			// Read the current setting of SuppressUI so we can restore it later.
-			bool bCurrentSuppressUIState = ((_DTE)appObject).SuppressUI;
+			bool bCurrentSuppressUIState = appObject.SuppressUI;
 			// Set the SuppressUI property to false
-			((_DTE)appObject).SuppressUI = false;
+			appObject.SuppressUI = false;
 			String sourcePath;
 			VSLangProj.VSProject vsProject1;
 
@@ -251,7 +251,7 @@ namespace ActiveMILWizardEngine
 			AddTemplateFilesToProject(projectItems, sourcePath, itemName, assemblyGUID.ToString());
 
 			// Restore original value.
-			((_DTE)appObject).SuppressUI = bCurrentSuppressUIState;
+			appObject.SuppressUI = bCurrentSuppressUIState;
 		}
 
 		public void AddActiveMILReference (VSLangProj.References refManager)
@@ -376,12 +376,9 @@ namespace ActiveMILWizardEngine
 		private String DeleteLinesBetween(String strFile, String strBeginTag, String strEndTag)
 		{
 			String strRegex = strBeginTag + ".*?" + strEndTag;
-			String strOut = "";
 
 			Regex regEx = new Regex(strRegex,RegexOptions.Singleline);
-			strOut = regEx.Replace(strFile,"");
-			
-			return strOut;
+			return regEx.Replace(strFile,"");
 		}
 		
 		// copy each param read from Vstudio and parse parameters
