@@ -118,15 +118,15 @@ namespace ActiveMILAddIns
         /// </summary>
         public void ShowActiveMILHelp()
         {
-            string HelpDirectory;
+            string HelpFile;
 
-            HelpDirectory = GetMilDirectory() + @"ActiveMIL\Help\ActiveMILHelp.chm";
+            HelpFile = GetMilDirectory() + @"ActiveMIL\Help\ActiveMILHelp.chm";
 
 
             try
             {
                 // Open Help, and jump to the table of contents.
-                HtmlHelp(0, HelpDirectory, HH_DISPLAY_TOC, 0);
+                HtmlHelp(0, HelpFile, HH_DISPLAY_TOC, 0);
 
             }
             catch (Exception)
@@ -139,10 +139,10 @@ namespace ActiveMILAddIns
         /// </summary>
         public void ShowMILConfig()
         {
-            string strLocalBinDir;
+            string strMILConfigFile;
 
-            strLocalBinDir = GetMilDirectory() + @"Tools\MILConfig.exe";
-            System.Diagnostics.Process.Start(strLocalBinDir, "-page def");
+            strMILConfigFile = GetMilDirectory() + @"Tools\MILConfig.exe";
+            System.Diagnostics.Process.Start(strMILConfigFile, "-page def");
         }
 
         /// <summary>
@@ -235,15 +235,15 @@ namespace ActiveMILAddIns
         /// <param name="controlGUID">Control GUID</param>
         private void AddControlOnToolBar(EnvDTE.ToolBoxItems items, string controlName, string controlGUID)
         {
-            bool bFound;
+            bool bNotFound;
 
-            bFound = true;
+            bNotFound = true;
             // Look for the control in the ToolBox
             foreach (EnvDTE.ToolBoxItem tmp in items)
             {
                 if (tmp.Name == controlName)
                 {
-                    bFound = false;
+                    bNotFound = false;
                     break;
                 }
                 else
@@ -251,14 +251,14 @@ namespace ActiveMILAddIns
                     // There was an typo in ActiveMIL 5.1 and 6.0 so we must check if that item is present.
                     if (tmp.Name == "ActiveMIL Edge Finder Control" && controlName == ActiveMILUtility.DESC_EdgeFinder)
                     {
-                        bFound = false;
+                        bNotFound = false;
                         break;
                     }
                 }
             }
 
             // If the control has not been found in the toolbox, add it.
-            if (bFound == true)
+            if (bNotFound == true)
             {
                 try
                 {
@@ -340,7 +340,7 @@ namespace ActiveMILAddIns
             string[] VersionTab;
             char[] Separator = { '.' };
             Microsoft.Win32.RegistryKey key;
-            string Tmp;
+            string strVersion;
 
             switch (strLIBID)
             {
@@ -412,9 +412,9 @@ namespace ActiveMILAddIns
             try
             {
                 key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(RegID);
-                Tmp = key.GetValue("").ToString();
+                strVersion = key.GetValue("").ToString();
 
-                VersionTab = Tmp.Split(Separator, 2);
+                VersionTab = strVersion.Split(Separator, 2);
 
                 MajorVersion = int.Parse(VersionTab[0]);
                 MinorVersion = int.Parse(VersionTab[1]);

@@ -287,7 +287,7 @@ namespace ActiveMILAddIns
         /// Retrieve the GUID for a VS reference library.
         /// </summary>
         /// <param name="RefIdentity">Reference library Identity string.</param>
-        /// <returns>GUID part of the Streference library identity</returns>
+        /// <returns>GUID part of the reference library identity</returns>
         private string GetGUIDForReferenceIdentity(string RefIdentity)
         {
 

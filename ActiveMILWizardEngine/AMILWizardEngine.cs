@@ -321,14 +321,14 @@ namespace ActiveMILWizardEngine
 
 
 		// render files int the templatePath to a localPath
-		public String RenderFiles(String templatePath, String templateFiles, String projectName)
+		public String RenderFiles(String templatePath, String templateFile, String projectName)
 		{
-			return RenderFiles (templatePath, templateFiles, projectName, "");
+			return RenderFiles (templatePath, templateFile, projectName, "");
 		}
-		public String RenderFiles(String templatePath, String templateFiles, String projectName, String guid)
+		public String RenderFiles(String templatePath, String templateFile, String projectName, String guid)
 		{
-			String inFileName = templatePath + templateFiles;
-			String outFileName = templateFiles.Replace(templateCaption, projectName);
+			String inFileName = templatePath + templateFile;
+			String outFileName = templateFile.Replace(templateCaption, projectName);
 			outFileName = localDirectory + "\\" + outFileName;
 			// set input file
 			FileStream inFile = new FileStream(inFileName,FileMode.Open,FileAccess.Read);
